@@ -669,7 +669,7 @@ namespace SudokuChampion
 				Undo();
 			}
 
-			//if more than 1 solution was found remember this cell
+			//if more than 1 branch led to a solution remember this cell
 			if (temp > 1)
 			{
 				disambigue.X = cellx;
@@ -678,6 +678,11 @@ namespace SudokuChampion
 			for (j = 0; j < numscanned; j++)
 			{
 				Undo();
+			}
+			// 1 when any branch led to a solution, so the caller counts this one.
+			if (temp > 0)
+			{
+				return 1;
 			}
 			return 0;
 		}
