@@ -364,9 +364,20 @@ namespace SudokuChampion
 			return possibilities[i, j];
 		}
 
+		/// <summary>
+		/// The cell's candidates as a bit mask: bit d is set when digit d can go there.
+		/// </summary>
 		public int GetRemainingPossibleNumbers(int i, int j)
 		{
-			return 0;
+			int mask = 0;
+			for (int d = 1; d < 10; d++)
+			{
+				if (possiblenumbers[i, j, d] == 1)
+				{
+					mask |= 1 << d;
+				}
+			}
+			return mask;
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -29,6 +30,56 @@ namespace SudokuChampion.Tests
 					Assert.False(HasInk(shot, empty));
 				}
 			}
+		}
+
+		[Fact]
+		public void ArrowsAndDigitKeyEnterIntoSelectedCellAndUndoTakesItOut()
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				Point empty = FindCell(form.board, false);
+				for (int k = 0; k < empty.X; k++)
+				{
+					Press(form, Keys.Right);
+				}
+				for (int k = 0; k < empty.Y; k++)
+				{
+					Press(form, Keys.Down);
+				}
+				Assert.Equal(empty, form.selected);
+				Press(form, Keys.D5);
+				Assert.Equal(5, form.board.GetCell(empty.X, empty.Y));
+				form.selected = new Point((empty.X + 1) % 9, empty.Y);
+				form.undoItem.PerformClick();
+				Assert.Equal(0, form.board.GetCell(empty.X, empty.Y));
+				Assert.Equal(empty, form.selected);
+				form.redoItem.PerformClick();
+				Assert.Equal(5, form.board.GetCell(empty.X, empty.Y));
+			}
+		}
+
+		[Fact]
+		public void GivenRefusesKey()
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				Point given = FindCell(form.board, true);
+				int value = form.board.GetCell(given.X, given.Y);
+				form.selected = given;
+				Press(form, Keys.Delete);
+				Assert.Equal(value, form.board.GetCell(given.X, given.Y));
+			}
+		}
+
+		/// <summary>
+		/// Hands a key press to the window as the message loop does.
+		/// </summary>
+		private static void Press(MainForm form, Keys key)
+		{
+			Message msg = Message.Create(form.Handle, 0x100, new IntPtr((int)key), IntPtr.Zero);
+			form.PreProcessMessage(ref msg);
 		}
 
 		/// <summary>
