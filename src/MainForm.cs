@@ -10,7 +10,7 @@ namespace SudokuChampion
 	/// </summary>
 	class MainForm : Form
 	{
-		private const int cellsize = 48;
+		internal const int cellsize = 52;
 
 		/// <summary>
 		/// Room around the grid, so that its thick outer lines show whole.
@@ -25,9 +25,12 @@ namespace SudokuChampion
 		internal Point selected;
 
 		internal PictureBox grid;
+		internal ToolStripMenuItem newItem;
+		internal ToolStripMenuItem emptyItem;
+		internal ToolStripMenuItem hintItem;
 		internal ToolStripMenuItem undoItem;
 		internal ToolStripMenuItem redoItem;
-		internal ToolStripMenuItem pencilmarksItem;
+		private ToolStripMenuItem pencilmarksItem;
 		private ToolStripStatusLabel statuslabel;
 		private ToolStripStatusLabel mustbelabel;
 
@@ -43,6 +46,14 @@ namespace SudokuChampion
 			grid.MouseDown += new MouseEventHandler(grid_MouseDown);
 
 			MenuStrip menu = new MenuStrip();
+			ToolStripMenuItem file = new ToolStripMenuItem("&File");
+			newItem = new ToolStripMenuItem("&New", null, new EventHandler(newItem_Click));
+			emptyItem = new ToolStripMenuItem("&Empty", null, new EventHandler(emptyItem_Click));
+			file.DropDownItems.Add(newItem);
+			file.DropDownItems.Add(emptyItem);
+			file.DropDownItems.Add(new ToolStripMenuItem("&Open...", null, new EventHandler(openItem_Click)));
+			file.DropDownItems.Add(new ToolStripMenuItem("&Save...", null, new EventHandler(saveItem_Click)));
+			file.DropDownItems.Add(new ToolStripMenuItem("E&xit", null, new EventHandler(exitItem_Click)));
 			ToolStripMenuItem edit = new ToolStripMenuItem("&Edit");
 			undoItem = new ToolStripMenuItem("&Undo", null, new EventHandler(undoItem_Click));
 			undoItem.ShortcutKeys = Keys.Control | Keys.Z;
@@ -52,11 +63,16 @@ namespace SudokuChampion
 			edit.DropDownItems.Add(redoItem);
 			ToolStripMenuItem puzzle = new ToolStripMenuItem("&Puzzle");
 			puzzle.DropDownItems.Add(new ToolStripMenuItem("&Check", null, new EventHandler(checkItem_Click)));
+			hintItem = new ToolStripMenuItem("&Hint", null, new EventHandler(hintItem_Click));
+			puzzle.DropDownItems.Add(hintItem);
+			puzzle.DropDownItems.Add(new ToolStripMenuItem("&Solve", null, new EventHandler(solveItem_Click)));
+			puzzle.DropDownItems.Add(new ToolStripMenuItem("Count s&olutions", null, new EventHandler(countItem_Click)));
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			pencilmarksItem = new ToolStripMenuItem("&Pencilmarks");
 			pencilmarksItem.CheckOnClick = true;
 			pencilmarksItem.CheckedChanged += new EventHandler(pencilmarksItem_CheckedChanged);
 			view.DropDownItems.Add(pencilmarksItem);
+			menu.Items.Add(file);
 			menu.Items.Add(edit);
 			menu.Items.Add(puzzle);
 			menu.Items.Add(view);
@@ -292,13 +308,27 @@ namespace SudokuChampion
 			ShowBoard();
 		}
 
+		/// <summary>
+		/// Says so when a digit repeats in a row, column or block; with such a repeat a search
+		/// would not end.
+		/// </summary>
+		private bool ShowErrors()
+		{
+			if (board.IsCorrect())
+			{
+				return false;
+			}
+			MessageBox.Show("The sudoku has errors.");
+			return true;
+		}
+
 		private void checkItem_Click(object sender, EventArgs e)
 		{
-			if (!board.IsCorrect())
+			if (ShowErrors())
 			{
-				MessageBox.Show("The sudoku has errors.");
+				return;
 			}
-			else if (board.solved == 1)
+			if (board.solved == 1)
 			{
 				MessageBox.Show("The sudoku is solved.");
 			}
@@ -306,6 +336,87 @@ namespace SudokuChampion
 			{
 				MessageBox.Show("No errors so far.");
 			}
+		}
+
+		private void hintItem_Click(object sender, EventArgs e)
+		{
+			bool resolved = board.ResolveCell(selected.X, selected.Y);
+			ShowBoard();
+			if (!resolved)
+			{
+				mustbelabel.Text = "This cell has no single answer yet.";
+			}
+		}
+
+		private void solveItem_Click(object sender, EventArgs e)
+		{
+			if (ShowErrors())
+			{
+				return;
+			}
+			if (board.Solve() == 0)
+			{
+				MessageBox.Show("The sudoku has no solution.");
+			}
+			ShowBoard();
+		}
+
+		private void countItem_Click(object sender, EventArgs e)
+		{
+			if (ShowErrors())
+			{
+				return;
+			}
+			int count = board.CountSolutions(true);
+			// The search stops past 100 solutions.
+			if (count > 100)
+			{
+				MessageBox.Show("Solutions: more than 100");
+			}
+			else
+			{
+				MessageBox.Show("Solutions: " + count);
+			}
+		}
+
+		private void newItem_Click(object sender, EventArgs e)
+		{
+			board = new SudokuBoard();
+			ShowBoard();
+		}
+
+		private void emptyItem_Click(object sender, EventArgs e)
+		{
+			board.Empty();
+			ShowBoard();
+		}
+
+		private void openItem_Click(object sender, EventArgs e)
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					board.Open(dialog.FileName);
+					ShowBoard();
+				}
+			}
+		}
+
+		private void saveItem_Click(object sender, EventArgs e)
+		{
+			using (SaveFileDialog dialog = new SaveFileDialog())
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					board.Save(dialog.FileName);
+				}
+			}
+		}
+
+		private void exitItem_Click(object sender, EventArgs e)
+		{
+			Close();
 		}
 
 		private void pencilmarksItem_CheckedChanged(object sender, EventArgs e)

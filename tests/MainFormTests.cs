@@ -73,6 +73,46 @@ namespace SudokuChampion.Tests
 			}
 		}
 
+		[Fact]
+		public void NewMakesCorrectPuzzleWithOneSolution()
+		{
+			using (MainForm form = new MainForm())
+			{
+				SudokuBoard first = form.board;
+				form.newItem.PerformClick();
+				Assert.NotSame(first, form.board);
+				Assert.True(form.board.IsCorrect());
+				Assert.True(form.board.CountGivens() >= 30);
+				Assert.Equal(1, form.board.CountSolutions(true));
+			}
+		}
+
+		[Fact]
+		public void EmptyLeavesNoGivens()
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.emptyItem.PerformClick();
+				Assert.Equal(0, form.board.CountGivens());
+				Assert.Equal(new string('0', 81), form.board.ToString());
+			}
+		}
+
+		[Fact]
+		public void HintFillsForcedCellAndRefusesFilledOne()
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.board.FromString("12345678" + new string('0', 73));
+				form.selected = new Point(8, 0);
+				form.hintItem.PerformClick();
+				Assert.Equal(9, form.board.GetCell(8, 0));
+				form.selected = new Point(0, 0);
+				form.hintItem.PerformClick();
+				Assert.Equal(1, form.board.GetCell(0, 0));
+			}
+		}
+
 		/// <summary>
 		/// Hands a key press to the window as the message loop does.
 		/// </summary>
@@ -85,7 +125,7 @@ namespace SudokuChampion.Tests
 		/// <summary>
 		/// First cell, row by row, that is a given or that is empty.
 		/// </summary>
-		internal static Point FindCell(SudokuBoard board, bool given)
+		private static Point FindCell(SudokuBoard board, bool given)
 		{
 			for (int j = 0; j < 9; j++)
 			{
@@ -105,11 +145,12 @@ namespace SudokuChampion.Tests
 		/// </summary>
 		private static bool HasInk(Bitmap shot, Point cell)
 		{
-			for (int x = 10; x < 32; x++)
+			int size = MainForm.cellsize;
+			for (int x = size / 4; x < size * 3 / 4; x++)
 			{
-				for (int y = 10; y < 32; y++)
+				for (int y = size / 4; y < size * 3 / 4; y++)
 				{
-					if (shot.GetPixel(cell.X * 40 + x, cell.Y * 40 + y).GetBrightness() < 0.3f)
+					if (shot.GetPixel(cell.X * size + x, cell.Y * size + y).GetBrightness() < 0.3f)
 					{
 						return true;
 					}

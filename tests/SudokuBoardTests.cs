@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace SudokuChampion.Tests
@@ -7,10 +8,22 @@ namespace SudokuChampion.Tests
 	/// </summary>
 	public class SudokuBoardTests
 	{
+		private const string solution = "561847923379521684428963175613789542794652318852134796935478261146295837287316459";
+
+		/// <summary>
+		/// Has the one solution above, and needs guesses beyond the forced digits.
+		/// </summary>
+		private const string puzzle = "000800020009501004000000005000009042090602000802030700030000000146000830007010000";
+
+		/// <summary>
+		/// The puzzle above with its 2 in row 0 turned to 1: no repeat, but no solution.
+		/// </summary>
+		private const string unsolvable = "000800010009501004000000005000009042090602000802030700030000000146000830007010000";
+
 		/// <summary>
 		/// A board holding the given text, row by row.
 		/// </summary>
-		internal static SudokuBoard Board(string cells)
+		private static SudokuBoard Board(string cells)
 		{
 			SudokuBoard board = new SudokuBoard();
 			board.FromString(cells);
@@ -41,6 +54,50 @@ namespace SudokuChampion.Tests
 			// First cell of row 1: its block holds 1, 2 and 3.
 			Assert.Equal(0x3F0, board.GetRemainingPossibleNumbers(0, 1));
 			Assert.Equal(6, board.GetRemainingPossibilitiesNum(0, 1));
+		}
+	
+		[Fact]
+		public void SaveThenOpenGivesGridBackWithGivensFixed()
+		{
+			SudokuBoard board = Board(puzzle);
+			board.SetCell(0, 0, 5);
+			string path = Path.GetTempFileName();
+			try
+			{
+				board.Save(path);
+				SudokuBoard opened = new SudokuBoard();
+				opened.Open(path);
+				Assert.Equal(board.ToString(), opened.ToString());
+				Assert.Equal(1, opened.isfixed[0, 0]);
+				Assert.Equal(0, opened.isfixed[1, 0]);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void SolveFindsKnownSolutionAndLeavesUnsolvableGridAlone()
+		{
+			SudokuBoard board = Board(puzzle);
+			Assert.Equal(1, board.Solve());
+			Assert.Equal(solution, board.ToString());
+			board = Board(unsolvable);
+			Assert.Equal(0, board.Solve());
+			Assert.Equal(unsolvable, board.ToString());
+		}
+
+		[Fact]
+		public void CountSolutionsFindsBothOfTwo()
+		{
+			// The 6 and 7 at columns 0 and 3 of rows 3 and 4 can swap.
+			char[] cells = solution.ToCharArray();
+			cells[27] = '0';
+			cells[30] = '0';
+			cells[36] = '0';
+			cells[39] = '0';
+			Assert.Equal(2, Board(new string(cells)).CountSolutions(true));
 		}
 	}
 }
