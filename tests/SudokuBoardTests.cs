@@ -55,7 +55,7 @@ namespace SudokuChampion.Tests
 			Assert.Equal(0x3F0, board.GetRemainingPossibleNumbers(0, 1));
 			Assert.Equal(6, board.GetRemainingPossibilitiesNum(0, 1));
 		}
-	
+
 		[Fact]
 		public void SaveThenOpenGivesGridBackWithGivensFixed()
 		{
