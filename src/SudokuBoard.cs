@@ -322,7 +322,12 @@ namespace SudokuChampion
 		/// </summary>
 		public void SetCell(int i, int j, int value)
 		{
-			// Records the change and clears any redo tail by setting maxindex to the new position.
+			// Records the change and clears any redo tail by setting maxindex to the new position;
+			// a full history array is doubled first.
+			if (index == undoit.Length)
+			{
+				Array.Resize(ref undoit, undoit.Length * 2);
+			}
 			undoit[index].i = i;
 			undoit[index].j = j;
 			undoit[index].oldvalue = sudoku[i, j];
@@ -340,6 +345,10 @@ namespace SudokuChampion
 		/// </summary>
 		public void SetCellWithoutUpdate(int i, int j, int value)
 		{
+			if (index == undoit.Length)
+			{
+				Array.Resize(ref undoit, undoit.Length * 2);
+			}
 			undoit[index].i = i;
 			undoit[index].j = j;
 			undoit[index].oldvalue = sudoku[i, j];
