@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace SudokuChampion.Tests
@@ -98,6 +99,24 @@ namespace SudokuChampion.Tests
 			cells[36] = '0';
 			cells[39] = '0';
 			Assert.Equal(2, Board(new string(cells)).CountSolutions(true));
+		}
+
+		[Fact]
+		public void NewBoardsFinishWhenSecondSolutionNeedsNestedGuesses()
+		{
+			// Such a puzzle comes about once in fifty; counting must still name a cell to fill.
+			Thread maker = new Thread(MakeBoards);
+			maker.IsBackground = true;
+			maker.Start();
+			Assert.True(maker.Join(120000));
+		}
+
+		private static void MakeBoards()
+		{
+			for (int k = 0; k < 300; k++)
+			{
+				new SudokuBoard();
+			}
 		}
 	}
 }
