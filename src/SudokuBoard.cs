@@ -204,16 +204,11 @@ namespace SudokuChampion
 		public int CountGivens()
 		{
 			int retval = 0;
-			int temp;
-			int[,] array2D = isfixed;
-			int upperY = array2D.GetUpperBound(0);
-			int upperX = array2D.GetUpperBound(1);
-			for (int x = array2D.GetLowerBound(0); x <= upperY; x++)
+			for (int x = 0; x < 9; x++)
 			{
-				for (int y = array2D.GetLowerBound(1); y <= upperX; y++)
+				for (int y = 0; y < 9; y++)
 				{
-					temp = array2D[x, y];
-					if (temp == 1)
+					if (isfixed[x, y] == 1)
 					{
 						retval++;
 					}
@@ -311,10 +306,7 @@ namespace SudokuChampion
 		/// </summary>
 		public int GetCell(int i, int j)
 		{
-			int result;
-			int[,] array2D = sudoku;
-			result = array2D[i, j];
-			return result;
+			return sudoku[i, j];
 		}
 
 		/// <summary>
