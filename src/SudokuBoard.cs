@@ -86,7 +86,7 @@ namespace SudokuChampion
 		/// </summary>
 		public SudokuBoard()
 		{
-			Generate(30);
+			Generate(SudokuConstants.numcells_average);
 			ResetUndoArray();
 			Update();
 			solvable = 1;
