@@ -100,12 +100,12 @@ namespace SudokuChampion
 		/// </summary>
 		private int MakeSolutionUnique()
 		{
-			int ss = CountSolutions(false);
-			while (ss > 1)
+			int numsolutions = CountSolutions(false);
+			while (numsolutions > 1)
 			{
 				sudoku[disambigue.X, disambigue.Y] = solution[disambigue.X, disambigue.Y];
 				isfixed[disambigue.X, disambigue.Y] = 1;
-				ss = CountSolutions(false);
+				numsolutions = CountSolutions(false);
 			}
 			ResetUndoArray();
 			Update();
@@ -511,12 +511,12 @@ namespace SudokuChampion
 			using (StreamReader r = new StreamReader(filename))
 			{
 				string line;
-				string temp = "";
+				string contents = "";
 				while ((line = r.ReadLine()) != null)
 				{
-					temp += line;
+					contents += line;
 				}
-				FromString(temp);
+				FromString(contents);
 			}
 			Update();
 			ResetUndoArray();
@@ -665,7 +665,7 @@ namespace SudokuChampion
 				return 1;
 			}
 			int numvalues = FindCellToAssume(ref cellx, ref celly, values);
-			int temp = 0;
+			int solvedbranches = 0;
 
 			for (i = 0; i < numvalues; i++)
 			{
@@ -675,14 +675,14 @@ namespace SudokuChampion
 					result = AssumeForCounting(countall);
 					if (result == 1)
 					{
-						temp++;
+						solvedbranches++;
 					}
 				}
 				Undo();
 			}
 
 			//if more than 1 branch led to a solution remember this cell
-			if (temp > 1)
+			if (solvedbranches > 1)
 			{
 				disambigue.X = cellx;
 				disambigue.Y = celly;
@@ -692,7 +692,7 @@ namespace SudokuChampion
 				Undo();
 			}
 			// 1 when any branch led to a solution, so the caller counts this one.
-			if (temp > 0)
+			if (solvedbranches > 0)
 			{
 				return 1;
 			}
